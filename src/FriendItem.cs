@@ -22,7 +22,7 @@ public class FriendItem : MonoBehaviour
     void OnClickStealEggBtn()
     {
         // Stealing is refused locally while the friend's cooldown is still counting down.
-        if (cool_time > 0)
+        if (info.cool_time > 0)
         {
             GameCtrl.GetInstance().OpenToastUI("冷却时间未到，不能偷蛋");
             return;

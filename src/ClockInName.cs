@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ClockInName
+{
+    public string clockInname;
+    public string clockInTime;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>Whether the player has taken part in each job yet, kept in PlayerPrefs.</summary>
+public class TDManager
+{
+    static TDManager instance;
+    public int isParttakeNormalEgg = PlayerPrefs.GetInt("isParttakeNormalEgg");
+    public int isParttakeGoldEgg = PlayerPrefs.GetInt("isParttakeGoldEgg");
+    public int isParttakeStealEgg = PlayerPrefs.GetInt("isParttakeStealEgg");
+
+    public static TDManager GetInstance()
+    {
+        return instance ??= new TDManager();
+    }
+}
