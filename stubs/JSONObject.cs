@@ -26,7 +26,6 @@ public class JSONObject
     public void AddField(string name, string value) { node[name] = value; }
     public void AddField(string name, int value) { node[name] = value; }
     public void AddField(string name, bool value) { node[name] = value; }
-    public void AddField(string name, float value) { node[name] = value; }
     public void AddField(string name, JSONObject value) { node[name] = value?.node.DeepClone(); }
 
     /// <summary>The field's value, null when the field is absent.</summary>

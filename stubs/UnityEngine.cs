@@ -353,9 +353,9 @@ public struct Vector3
 
 public struct Rect
 {
-    public float x, y, width, height;
-
-    public Rect(float x, float y, float width, float height) => (this.x, this.y, this.width, this.height) = (x, y, width, height);
+    public Rect(float x, float y, float width, float height)
+    {
+    }
 }
 
 public static class Random
