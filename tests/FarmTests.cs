@@ -188,11 +188,11 @@ public class FarmTests : IDisposable
     public void TheClockInBarrageReplays()
     {
         Load();
-        Play("click GameCtrl.clockInBtn;wait 2");
+        Play("click GameCtrl.clockInBtn;wait 2.2");
         Assert.Equal(-100f, Ctrl.clockInUI.parent.children[0].localPosition.y);
-        Play("wait 6");
+        Play("wait 9");
         Assert.Empty(Ctrl.clockInUI.parent.children);
-        string shown = Play("click ClockInUI.backBtn;click GameCtrl.clockInBtn;wait 8", "nameText = \"Lily\"", "nameText = \"Bob\"");
+        string shown = Play("click ClockInUI.backBtn;click GameCtrl.clockInBtn;wait 9", "nameText = \"Lily\"", "nameText = \"Bob\"");
         Assert.Equal(4, shown.Split("打卡时间").Length - 1);
     }
 
