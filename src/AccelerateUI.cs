@@ -88,9 +88,8 @@ public class AccelerateUI : MonoBehaviour
         matureTimeText.text = Constant.FormatTime(gameData.config.egg_now_grow_time);
         GameMain.GetInstance().RefreshLayProgress();
 
-        // The timer stops only on an exact hit of zero; if the value is already at or below zero
-        // when a tick runs, it keeps counting down past zero.
-        if (gameData.config.egg_now_grow_time == 0)
+        // The timer stops once the value reaches zero or below, also when it started there.
+        if (gameData.config.egg_now_grow_time <= 0)
         {
             GameMain.GetInstance().SentEggInfo();
             CancelInvoke("StartRefreshLayTime");

@@ -392,6 +392,7 @@ public class EggCollectUI : MonoBehaviour
     {
         JSONObject js = new JSONObject();
         js.AddField("pos", "cleanrubbish");
+        isPlayVideo = true;
         MySentManager.GetInstance().ADVideo(js, (res) => {
 
             Debug.Log("---------- OnClickedWeedingADVideo");
@@ -409,8 +410,7 @@ public class EggCollectUI : MonoBehaviour
         js.AddField("ip", "192.168.1.1");
         js.AddField("pos", _uiParams.pos);
         js.AddField("egg_type", _uiParams.growState);
-        // isPlayVideo keeps the value from the last sell or double action and is not set by the
-        // garbage-clearing ad.
+        // The garbage is cleared only after its ad was watched.
         js.AddField("is_ad", isPlayVideo);
         js.AddField("cost", 0);
         MySentManager.GetInstance().PostRequest("game/egg/gainsell", js, (jo) =>

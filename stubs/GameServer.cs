@@ -115,12 +115,12 @@ public class GameServer : IDisposable
         }
     }
 
-    /// <summary>Takes the egg at pos out of eggs and writes its sold_packet into data; is_ad doubles it and spends a double.</summary>
+    /// <summary>Takes the egg at pos out of eggs and writes its sold_packet into data; is_ad doubles it and spends a double, save on garbage (egg_type 2).</summary>
     JsonObject Sell(JsonArray eggs, JsonObject req, JsonNode data)
     {
         JsonNode config = state["config"];
         JsonNode egg = eggs.FirstOrDefault(e => (int)e["pos"] == (int)req["pos"]);
-        bool isAd = (bool)req["is_ad"];
+        bool isAd = (bool)req["is_ad"] && (int)req["egg_type"] != 2;
         if (egg == null || isAd && (int)config["egg_gain_rate_times"] <= 0)
         {
             return Refuse(egg == null ? "no egg there" : "no doubles left");
