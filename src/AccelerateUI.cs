@@ -2,7 +2,6 @@ using Game;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using static GameData;
 
 public class AccelerateUI : MonoBehaviour
 {
@@ -168,7 +167,7 @@ public class AccelerateUI : MonoBehaviour
     {
         // Remaining ad accelerations for the day, for example 5 allowed minus 5 used gives 0 and
         // the button turns grey.
-        int times = (int)(m_params.egg_mature_day_times - m_params.egg_mature_used_times);
+        int times = m_params.egg_mature_day_times - m_params.egg_mature_used_times;
         if (times == 0)
         {
             ShowBtnGrey(accelerateVideoBtn);
