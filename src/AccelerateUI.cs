@@ -163,11 +163,11 @@ public class AccelerateUI : MonoBehaviour
         }
     }
 
-    public void Init(GameData.Config m_params, bool isLogin)
+    public void Init(GameData.Config config, bool isLogin)
     {
         // Remaining ad accelerations for the day, for example 5 allowed minus 5 used gives 0 and
         // the button turns grey.
-        int times = m_params.egg_mature_day_times - m_params.egg_mature_used_times;
+        int times = config.egg_mature_day_times - config.egg_mature_used_times;
         if (times == 0)
         {
             ShowBtnGrey(accelerateVideoBtn);
@@ -178,9 +178,9 @@ public class AccelerateUI : MonoBehaviour
         }
         accelerateVideoTimeText.text = string.Format("{0}", times);
 
-        if (islayed != m_params.is_layed)
+        if (islayed != config.is_layed)
         {
-            islayed = m_params.is_layed;
+            islayed = config.is_layed;
             if (IsInvoking("StartRefreshLayTime"))
             {
                 CancelInvoke("StartRefreshLayTime");
