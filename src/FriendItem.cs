@@ -10,7 +10,6 @@ public class FriendItem : MonoBehaviour
     public Button stealEggBtn;
 
     FriendInfo info;
-    int cool_time = 0;
 
     FriendUI friendUI;
 
