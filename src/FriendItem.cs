@@ -61,7 +61,7 @@ public class FriendItem : MonoBehaviour
         }
     }
 
-    public void InitfFriendItem(FriendInfo friendInfo,FriendUI friendUi)
+    public void InitFriendItem(FriendInfo friendInfo,FriendUI friendUi)
     {
         friendUI = friendUi;
         info = friendInfo;

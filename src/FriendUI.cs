@@ -16,7 +16,7 @@ public class FriendUI : MonoBehaviour
         parent.children.ConvertAll(t => t.gameObject).ForEach(Destroy);
         foreach (FriendInfo info in FriendManager.GetInstance().friendList.ToArray())
         {
-            Instantiate(friendItem, parent).InitfFriendItem(info, this);
+            Instantiate(friendItem, parent).InitFriendItem(info, this);
         }
     }
 }
