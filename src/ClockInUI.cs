@@ -23,7 +23,7 @@ public class ClockInUI : MonoBehaviour
     public GameObject clockInObj;
     public Text clockInSuccessText;
 
-    Vector2[] VectorArr = new Vector2[] { new Vector2(900f, -100f), new Vector2(900f, -300f), new Vector2(900f, -500f) };
+    Vector2[] rowPositions = new Vector2[] { new Vector2(900f, -100f), new Vector2(900f, -300f), new Vector2(900f, -500f) };
     public GameObject barrageItem;
     public Transform parent;
 
@@ -71,7 +71,7 @@ public class ClockInUI : MonoBehaviour
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 2f));
             GameObject obj = Instantiate(barrageItem, parent);
             // Cycles through the three rows, so item 3 goes back to the first row at y = -100.
-            obj.transform.localPosition = VectorArr[index % VectorArr.Length];
+            obj.transform.localPosition = rowPositions[index % rowPositions.Length];
             obj.GetComponent<BarrageItem>().InitData(ClockInManager.GetInstance().nameList[index]);
             // Each item slides from x = 900 to x = -900 over 2 seconds and is destroyed when the
             // tween ends.
