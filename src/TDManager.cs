@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>Whether the player has taken part in each job yet, kept in PlayerPrefs.</summary>
+/// <summary>Whether the player has sold a normal egg, collected a gold egg and stolen an egg yet, kept in PlayerPrefs.</summary>
 public class TDManager
 {
     static TDManager instance;

@@ -9,7 +9,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each job from taps on the scene that the example builds, against the server stand-in.</summary>
+/// <summary>Each feature played by taps on the scene that the example builds, against the server stand-in.</summary>
 public class FarmTests : IDisposable
 {
     readonly StringWriter output = new StringWriter();
